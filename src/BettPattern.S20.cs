@@ -13,8 +13,8 @@ using System.ComponentModel;
 using System.Linq;
 using Newtonsoft.Json;
 using PropertyTools;
+using DataAnnotations = PropertyTools.DataAnnotations;
 using PropertyTools.DataAnnotations;
-using static Evolution.BettManager;
 using static Evolution.EvoExtensions;
 
 namespace Evolution
@@ -174,7 +174,7 @@ namespace Evolution
         /// <summary>
         /// 다음 베팅
         /// </summary>
-        public override (EvoTypes.Common.BetsState bets, string iTxt) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (EvoTypes.Common.BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             // Starts empty; the method returns either a queued bet with the step text, or null
             // with the step text when no bet is placed.

@@ -844,7 +844,7 @@ namespace Evolution {
         /// that game. Whenever a filter blocks the stake it returns (null, message); the message
         /// carries the win rate, the rest counter or the skip reason.
         /// </summary>
-        public override (BetsState bet, string msg) CanBetting(string tid, string gid, Dictionary<string, object> opt) {
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt) {
             try {
                 // A repeat call for the last handled game returns at once. prgid is stored only
                 // once the side-building step is reached, so the earlier filter returns leave it
@@ -972,7 +972,7 @@ namespace Evolution {
         /// stage, layer and pattern position untouched. CanRemove is false only when an exception
         /// was caught, and HasPrev is always false.
         /// </summary>
-        public override (bool CanRemove, bool HasPrev) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt) {
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt) {
             var hasPrev = false;
             try {
                 //1.shoe string 데이터 받기

@@ -1364,7 +1364,7 @@ namespace Evolution
         /// Returns a bet for the next hand, or null together with a status message. It only bets
         /// once the cycle, range, win-rate, rest and pattern checks have all passed.
         /// </summary>
-        public override (BetsState bt, string msg) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             try
             {
@@ -1525,7 +1525,7 @@ namespace Evolution
         /// profit, and then moves the stake ladder. It returns exit=false only when an exception
         /// occurs.
         /// </summary>
-        public override (bool exit, bool betted) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             try
             {

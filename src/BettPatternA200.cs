@@ -17,7 +17,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Evolution.EvoTypes.Betting;
 using Evolution.EvoTypes.Common;
-using Evolution.EvoTypes.Recog;
 using Newtonsoft.Json;
 
 namespace Evolution
@@ -146,7 +145,7 @@ namespace Evolution
         /// <param name="gid"></param>
         /// <param name="opt"></param>
         /// <returns></returns>
-        public override (BetsState sts, string etc) CanBetting(string tid, string gid, Dictionary<string, dynamic> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, dynamic> opt)
         {
             try
             {
@@ -202,7 +201,7 @@ namespace Evolution
         /// 마틴게일 베팅 결과 판정
         /// </summary>
         /// <returns>배팅 완료 여부</returns>
-        public override (bool completed, bool isReal) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, dynamic> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, dynamic> opt)
         {
             try
             {

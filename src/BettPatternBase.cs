@@ -188,9 +188,9 @@ namespace Evolution
             return JsonConvert.DeserializeObject(JsonConvert.SerializeObject(this), tp) as IBettPattern;
         }
 
-        public abstract (BetsState sts, string etc) CanBetting(string tid, string gid, Dictionary<string, dynamic> opt);
+        public abstract (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, dynamic> opt);
 
-        public abstract (bool completed, bool isReal) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, dynamic> opt);
+        public abstract (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, dynamic> opt);
 
     }
 }

@@ -250,7 +250,7 @@ namespace Evolution
         /// Returns (true, false) when there is nothing to score or the result is a tie or
         /// unresolved, and (false, false) if an exception is caught.
         /// </summary>
-        public override (bool result, bool repair) VerifyBett(string tid, string gid, EvoTypes.Common.BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, EvoTypes.Common.BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             try
             {

@@ -443,7 +443,7 @@ namespace Evolution
         /// same gid, a shoe that matches no pattern, or an error returns a null state, and the
         /// description gives the 1-based step.
         /// </summary>
-        public override (BetsState state, string desc) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             try
             {

@@ -489,7 +489,7 @@ namespace Evolution
         /// </summary>
         private string prgid = "";
 
-        public override (BetsState state, string text) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             try
             {
@@ -560,7 +560,7 @@ namespace Evolution
         /// miss either moves up a stage or removes a recorded hit. The exec flag is false only when
         /// an exception is caught.
         /// </summary>
-        public override (bool exec, bool loseCnt) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             try
             {

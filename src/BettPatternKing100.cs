@@ -127,7 +127,7 @@ namespace Evolution
         /// <summary>
         /// 배팅
         /// </summary>
-        public override (BetsState state, string desc) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             try
             {

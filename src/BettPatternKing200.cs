@@ -121,7 +121,7 @@ namespace Evolution
         /// side from the shoe, sizes it with NextAmount, and queues the result in BetsHist for
         /// VerifyBett. The second element always reports the 1-based step for display.
         /// </summary>
-        public override (BetsState state, string betInfo) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             // A repeat call for the same game returns no bet, so one game never queues two bets.
             if (prgid == gid) return (null, $"단계:{LevStep + 1}");
@@ -186,7 +186,7 @@ namespace Evolution
         /// a step. The first element is false only when an exception was caught, and the second is
         /// always false.
         /// </summary>
-        public override (bool success, bool stated) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             bool stated = false;
             try

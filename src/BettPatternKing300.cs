@@ -14,6 +14,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Media;
 using Evolution.EvoTypes.Common;
+using PropertyTools;
 using Newtonsoft.Json;
 using PropertyTools.DataAnnotations;
 using PropertyTools.Wpf;

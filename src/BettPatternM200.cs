@@ -191,7 +191,7 @@ namespace Evolution
             }
         }
 
-        public override (BetsState sts, string rx) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             try
             {
@@ -290,7 +290,7 @@ namespace Evolution
         }
 
         // 게임 종료
-        public override (bool end, bool burned) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             bool burned = false;
             try
@@ -458,7 +458,7 @@ namespace Evolution
                     btn2.Margin = new Thickness(15, 5, 15, 5);
                 }, (s, e) => {
                     dlg.DialogResult = false;
-                }, background: Brushes.OrangeRed, name:"btnCancel")
+                }, BgCol: Brushes.OrangeRed, name:"btnCancel")
 
                 ], grid =>
                 {

@@ -20,10 +20,8 @@ using System.Windows.Media;
 using System.Windows.Documents;
 using WebSocketSharp;
 using Evolution;
-using Evolution.Engines;
 using static Evolution.EvoExtensions;
-using static Evolution.ConstHelperExtensions;
-using static Evolution.EvoTypes.Common;
+using Evolution.EvoTypes.Common;
 using Newtonsoft.Json;
 
 namespace Evolution
@@ -161,7 +159,7 @@ namespace Evolution
         /// Runs its logic once per game id. prgid is set only once a decision is reached, so an
         /// out-of-window return or an exception leaves the same game open to another evaluation.
         /// </summary>
-        public override (BetsState? sts, string sel) CanBetting(string tid, string gid, Dictionary<string, object>? opt)
+        public override (BetsState?, string) CanBetting(string tid, string gid, Dictionary<string, object>? opt)
         {
             if (prgid != gid)
             {
@@ -171,7 +169,7 @@ namespace Evolution
                     BetsHist.Clear();
                     // Ties ("T") are stripped, so GameCount and every index in UpdatePB count only
                     // non-tie hands.
-                    var shoe2 = ValueAs<string>(opt, "Shoe2", "").Replace("T", "");
+                    var shoe2 = opt.ValueAs<string>("Shoe2", "").Replace("T", "");
                     GameCount = shoe2.Length;
                     _data.Shoe = shoe2.ToList();
                     UpdatePB();
@@ -218,7 +216,7 @@ namespace Evolution
                     if (sts != null && sel != null)
                     {
                         // "IsReal" defaults to false when missing from the options.
-                        sts.IsReal = ValueAs(opt, "IsReal", false);
+                        sts.IsReal = opt.ValueAs("IsReal", false);
                         sts.Betting = typ;
                         prgid = gid;
                         Console.WriteLine($"[ {te} ] {Utils.VtPBT(typ)} {typ} Betting => {amt} \x1b[33m({PatternName})");
@@ -242,12 +240,12 @@ namespace Evolution
         /// Settles the oldest queued bet against the dealt result. The shoe is refreshed first so
         /// that the derived lists also include this hand.
         /// </summary>
-        public override (bool ok, bool usermsg) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object>? opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object>? opt)
         {
             try
             {
                 var usermsg = false;
-                var shoe2 = ValueAs<string>(opt, "Shoe2", "").Replace("T", "");
+                var shoe2 = opt.ValueAs<string>("Shoe2", "").Replace("T", "");
                 GameCount = shoe2.Length;
                 _data.Shoe = shoe2.ToList();
                 UpdatePB();
@@ -256,7 +254,7 @@ namespace Evolution
                 if(BetsHist.Count == 0) return (true, false);
                 var te = Utils.Tn(tid);
                 var wls = BetsHist.Dequeue();
-                Verify(wls, dealt);
+                wls.Verify(dealt);
                 // Verify fills Result. A null Result means the bet could not be scored and is
                 // dropped unchanged. A tie (0) returns the stake and leaves step and layer
                 // untouched.
@@ -342,7 +340,7 @@ namespace Evolution
         {
             if (!toBett) toBett = true;
             Console.WriteLine($"[ Burned ] {Utils.Tn(tid)} - 슈교체");
-            if (ValueAs<bool>(opt, "ResetWhenBurn", false))
+            if (opt.ValueAs<bool>("ResetWhenBurn", false))
             {
                 Round = 0;
                 LevStep = 0;

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Evolution.EvoTypes.Common;
-using Utils = Evolution.EvoCores.Utils;
+using Utils = Evolution.Utils;
 using System.Windows.Media;
 using System.Windows;
 using PropertyTools;

@@ -476,7 +476,7 @@ namespace Evolution
         /// <param name="gid">베팅요청 게임회차</param>
         /// <param name="opt">기타 참조변수</param>
         /// <returns></returns>
-        public override (BetsState sts, string msg) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             try
             {
@@ -534,7 +534,7 @@ namespace Evolution
         /// <param name="sts"></param>
         /// <param name="dealt"></param>
         /// <param name="opt"></param>
-        public override (bool result, bool doReset) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             try
             {

@@ -545,7 +545,7 @@ namespace Evolution
         /// Called once per game before dealing; returns the queued bet, or null, together with a
         /// label: 정, 역 or 베팅없음.
         /// </summary>
-        public override (BetsState sts, string txt) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             // Re-entry for the game already handled returns an empty result, so repeated polling
             // for one game id cannot queue a second bet.
@@ -654,7 +654,7 @@ namespace Evolution
         /// Settles the bet queued by CanBetting for the dealt hand, then updates Profit, LevStep
         /// and WinLayer. It always returns newShoe as false.
         /// </summary>
-        public override (bool isOK, bool newShoe) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             bool newShoe = false;
             try

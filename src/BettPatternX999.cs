@@ -23,12 +23,12 @@ namespace Evolution
 
         public override double NextAmount => 0;
 
-        public override (BetsState st, string state) CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             return (null, "");
         } // Do nothing
 
-        public override (bool valid, bool monitor) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             return (true, false);
         }

@@ -150,9 +150,13 @@ namespace Evolution
             next?.Invoke(resp);
         }
 
+        /// <summary>
+        /// Turns on the Page domain for the session, so its Page events arrive through
+        /// OnEventReceived.
+        /// </summary>
         public void UsePage(string sessionId = null)
         {
-
+            _ = SendMessageAsync("Page.enable", null, sessionId);
         }
     }
 

@@ -18,7 +18,6 @@ namespace Evolution
     using System.Windows.Media;
 
     using Evolution.EvoTypes.Common;
-    using Evolution.EvoTypes.Utils;
 
     using PropertyTools;
     using PropertyTools.DataAnnotations;
@@ -1058,7 +1057,7 @@ namespace Evolution
                     prgid = gid;
 
                     // The \x1b sequences are ANSI colour codes for the console log.
-                    Console.WriteLine($"[ {tn} ] {VtPBT(bt)} {bt} Betting => {ba} \x1b[33m({PatternName})");
+                    Console.WriteLine($"[ {tn} ] {Utils.VtPBT(bt)} {bt} Betting => {ba} \x1b[33m({PatternName})");
                     this.BetsHist.Enqueue(bets);
                     return (bets, $"단계:{LevStep + 1}");
                 }
@@ -1130,7 +1129,7 @@ namespace Evolution
         /// Scores the pending bet against the dealt result, updates Profit and moves the step and
         /// layer. It returns (handled, pausing), and pausing stays false on every path.
         /// </summary>
-        public override (bool bt, bool win) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
+        public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, object> opt)
         {
             try
             {

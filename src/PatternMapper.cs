@@ -378,7 +378,7 @@ public class PatternMapper
                     foreach (var pt in update_ptns)
                         ptns.Children.Add(pt);
                 }
-            }), border: self => {
+            }), OnCreated: self => {
                 self.BorderBrush = System.Windows.Media.Brushes.White;
                 self.BorderThickness = new Thickness(1, 0, 0, 0);
                 DockPanel.SetDock(self, Dock.Right);
@@ -394,7 +394,7 @@ public class PatternMapper
                         tbTable, btnTable, grdPtn
                     )
                 );
-        return EasyWpf.Border(dp, border: self => {
+        return EasyWpf.Border(dp, OnCreated: self => {
                             self.Padding = new Thickness(3);
                             self.Margin = new Thickness(1);
                             self.BorderBrush = System.Windows.Media.Brushes.White;
@@ -519,7 +519,7 @@ public class PatternMapper
                                                                             })
                                                                 )))).ToArray())
                                     )
-                                ), border: self => {
+                                ), OnCreated: self => {
                                     self.BorderBrush = System.Windows.Media.Brushes.White;
                                     self.BorderThickness = new Thickness(1);
                                     self.Margin = new Thickness(0, 1, 0, 5);

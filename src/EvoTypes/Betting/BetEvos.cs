@@ -4,9 +4,7 @@
  * only the game id, what was bet and the result, all as text. Neither type has logic, so keeping
  * the fields consistent is up to whoever fills them.
  */
-using Evolution.Core.Repository.Messages;
 using Evolution.EvoTypes.Common;
-using Evolution.Shared;
 
 namespace Evolution.EvoTypes.Betting
 {

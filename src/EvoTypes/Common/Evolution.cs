@@ -6,10 +6,9 @@
  * HistoryV2 and AvailableTable are element types for lists inside Args, and HistoryV2 also derives
  * a one-letter winner.
  */
-using Evolution.EvoPages;
-using Evolution.Shared;
 using System.Collections.Generic;
 using System.Linq;
+using Evolution.BelroVik.Common;
 
 namespace Evolution.EvoTypes.Common
 {

@@ -2,8 +2,6 @@
  * Maps the service's subscription reply: EvoObj holds the send time and a Subscribe naming the
  * channel and its status, both kept as uninterpreted text.
  */
-using Evolution.EvoPages;
-using Evolution.Shared;
 
 namespace Evolution.EvoTypes.Single
 {
