@@ -2,10 +2,10 @@
  * Holds a stake table and betting options for one pattern, and derives a side to bet from the run
  * of results in a shoe. NextAmount reads the stake at row LevStep, cell LevLayer of the table kept
  * in model. The public properties expose that table and the options for JSON, and ShowOptionDialog
- * edits them through a PropertyTools grid. VerifyBett sets GameCount from the Shoe2 option, and
- * GetNextBet uses it to index Next1 in the static _data, which UpdatePB builds from _data.Shoe;
- * UpdatePB must have run on the current shoe before GetNextBet reads it. Burned can reset the step
- * counters when the shoe changes, and _data is shared by every instance.
+ * edits them through a PropertyTools grid. CanBetting and VerifyBett set GameCount and _data.Shoe
+ * from the Shoe2 option and run UpdatePB; CanBetting then bets the side GetNextBet reads from Next1
+ * within the hand window and win-rate band, and VerifyBett settles it and moves the step. Burned
+ * can reset the step counters when the shoe changes, and _data is shared by every instance.
  */
 using Evolution.EvoTypes.Common;
 using Newtonsoft.Json;
@@ -223,21 +223,85 @@ namespace Evolution
 
         /// <summary>
         ///  베팅 가능여부 체크
+        /// Filters run in order: repeated game id, toBett, hand window, win-rate band; only then is
+        /// the side taken from GetNextBet and swapped when Reverse. Returns the bet (or null) and
+        /// the win rate as status text.
         /// </summary>
         public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, dynamic> opt)
         {
-            // Every path returns (null, ""), so this method never offers a bet; its only effects
-            // are calling Utils.Tn and clearing BetsHist when gid differs from prgid.
             try
             {
                 if (prgid == gid)
                     return (null, "");
 
-                Utils.Tn(tid);
+                var tn = Utils.Tn(tid);
 
                 BetsHist.Clear();
 
-                return (null, "");
+                // Ties are removed, so GameCount and every Shoe index count only P and B hands.
+                string shoe = opt.ValueAs("Shoe2", "").Replace("T", "");
+                GameCount = shoe.Length;
+                _data.Shoe = shoe.ToList();
+                UpdatePB();
+
+                // A new block of three always allows betting and clears WinList; inside a block,
+                // IsBreak stops betting after a win in that block.
+                if (GameCount % 3 == 0)
+                {
+                    toBett = true;
+                    for (int i = 0; i < WinList.Count; i++)
+                        WinList[i] = null;
+                }
+                else
+                {
+                    toBett = !IsBreak || !WinList.Any(s => s == true);
+                }
+
+                if (!toBett)
+                    return (null, $"승율:{_data.WinRate}%");
+
+                if (StartCnt > GameCount || FinishCnt < GameCount)
+                    return (null, $"승율:{_data.WinRate}%");
+
+                if (!(WinRateS <= _data.WinRate && WinRateF >= _data.WinRate))
+                    return (null, $"승율:{_data.WinRate}%");
+
+                var amt = NextAmount;
+                var bzType = GetNextBet(shoe);
+
+                if (Reverse)
+                {
+                    bzType = bzType switch
+                    {
+                        "P" => "B",
+                        "B" => "P",
+                        _ => null,
+                    };
+                }
+
+                var bets = bzType switch
+                {
+                    "P" => BetsState.CreatePlayer(amt),
+                    "B" => BetsState.CreateBanker(amt),
+                    _ => null,
+                };
+
+                // An empty side makes no bet; the game is still marked as handled.
+                if (bets == null)
+                {
+                    prgid = gid;
+                    return (null, $"승율:{_data.WinRate}%");
+                }
+
+                bets.IsReal = opt.ValueAs("IsReal", false);
+                bets.Betting = bzType;
+                bets.WinRate = _data.WinRate;
+                prgid = gid;
+
+                Console.WriteLine($"[ {tn} ] {Utils.VtPBT(bzType)} {bzType} Betting => {amt} \x1b[33m({PatternName})");
+
+                BetsHist.Enqueue(bets);
+                return (bets, $"승율:{_data.WinRate}%");
             }
             catch (Exception e)
             {
@@ -247,25 +311,102 @@ namespace Evolution
         }
 
         //베팅후 적중 유무에 대한 체크
+        /// <summary>
+        /// Reloads the shoe, then settles the queued bet: a tie or an unsettled result changes
+        /// nothing, otherwise Profit takes Payoff minus Amount, WinList records the hit, and
+        /// WinLayer and LevStep move. Returns (false, false) only when an exception is caught.
+        /// </summary>
         public override (bool, bool) VerifyBett(string tid, string gid, BetsState sts, string dealt, Dictionary<string, dynamic> opt)
         {
-
-            // Only refreshes GameCount: the Shoe2 option is counted with every 'T' removed, so
-            // "PBTBP" becomes "PBBP" and GameCount becomes 4, which GetNextBet then uses. The bet
-            // state and the dealt result are not read here.
             try
             {
                 string shoe = opt.ValueAs("Shoe2", "").Replace("T", "");
-                int iniGameCount = shoe.Length;
-                GameCount = iniGameCount;
+                GameCount = shoe.Length;
+                _data.Shoe = shoe.ToList();
+                UpdatePB();
 
-                // Returns (true, false) on success and (false, false) when reading the option
-                // throws.
+                if (BetsHist.Count == 0)
+                    return (true, false);
+
+                var tn = Utils.Tn(tid);
+
+                var bets = BetsHist.Dequeue();
+                bets.Verify(dealt);
+
+                if (bets.Result == null)
+                    return (true, false);
+
+                if (bets.Result == 0)
+                {
+                    Console.WriteLine($"[ {tn} ] \x1b[100m>>> Tie");
+                    return (true, false);
+                }
+
+                bool isWin;
+                if (bets.Result == 1)
+                {
+                    isWin = true;
+                    Console.WriteLine($"[ {tn} ] \x1b[32m>>> Win!! {bets.Amount} => {bets.Payoff} ({PatternName})");
+                }
+                else if (bets.Result == -1)
+                {
+                    isWin = false;
+                    Console.WriteLine($"[ {tn} ] \x1b[31m>>> Lose... {bets.Amount} => 0 ({PatternName})");
+                }
+                else
+                {
+                    isWin = false;
+                    Console.WriteLine($"[ ERROR ]\x1b[37;41m 베팅결과를 확인 할 수 없습니다.");
+                }
+
+                Profit += bets.Payoff - bets.Amount;
+                Console.WriteLine($"[ ! {tn} ] 손익 = {Profit} | {PatternName}");
+
+                // The settled bet was on the hand just added, index GameCount-1, in slot
+                // (GameCount-1) % 3 of its block.
+                WinList[(GameCount % 3 + 2) % 3] = isWin;
+
+                if (isWin)
+                {
+                    WinLayer.Push(true);
+                    Console.WriteLine($"[ {tn} | 적중 ] 단계 {LevStep + 1} | {LevLayer + 1}차");
+                    if (LevLayer >= MaxLayer)
+                    {
+                        WinLayer.Clear();
+                        LevStep = 0;
+                        Console.WriteLine($"[ {tn} | 목표달성 ] \x1b[46;37m 단계 초기화 {LevStep + 1}");
+                    }
+                }
+                else
+                {
+                    // StepLoss makes every loss raise the step; otherwise a loss first takes back
+                    // one recorded win and raises the step only when none are left.
+                    if (StepLoss)
+                        WinLayer.Clear();
+                    if (WinLayer.Count == 0)
+                    {
+                        LevStep++;
+                        Console.WriteLine($"[ {tn} | 미적 ] \x1b[31m▲\x1b[0m 단계 증가 | {LevStep + 1} | 1차");
+                    }
+                    else
+                    {
+                        WinLayer.Pop();
+                        Console.WriteLine($"[ {tn} | 미적 ] \x1b[34m▼\x1b[0m 차수 감소 | {LevStep + 1} | {LevLayer + 1}차");
+                    }
+
+                    if (LevStep >= MaxLevStep)
+                    {
+                        WinLayer.Clear();
+                        LevStep = 0;
+                        Console.WriteLine($"[ {tn} ! 미적 ]\x1b[31m 최대단계 도달로 리셋 {LevStep + 1}");
+                    }
+                }
+
+                Console.WriteLine($"[ {tn} ] 게임단계 =>> {LevStep + 1}단\t (MAX:{MaxLevStep}) ");
                 return (true, false);
             }
             catch (Exception e)
             {
-
                 Console.WriteLine($"[ ERROR - VerifyBett ] {e}");
             }
 
