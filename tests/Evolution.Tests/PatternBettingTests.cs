@@ -43,6 +43,22 @@ namespace Evolution.Tests
             Assert.Equal(levStep, pattern.LevStep);
         }
 
+        [Fact]
+        public void ReverseSwapsAGameIsHandledOnceAndBurnedResetsOnlyWhenAsked()
+        {
+            var pattern = Drive.Load("{\"PatternType\":\"기본패턴\",\"PatternName\":\"a\",\"Reverse\":true}");
+
+            Assert.Equal(new[] { "1:P2000", "3:B3000", "4:P2000" }, Drive.Run(pattern, "PBBPB"));
+            Assert.Equal(1, pattern.LevStep);
+            Assert.Equal((null, "단계:2 차수:1"), pattern.CanBetting("t1", "g4", Drive.Options("PBBP")));
+
+            pattern.Burned("t1", "g5");
+            pattern.Burned("t1", "g5", new Dictionary<string, object> { ["ResetWhenBurn"] = false });
+            Assert.Equal(1, pattern.LevStep);
+            pattern.Burned("t1", "g5", new Dictionary<string, object> { ["ResetWhenBurn"] = true });
+            Assert.Equal(0, pattern.LevStep);
+        }
+
         static BettPattern4Game FourGame(double winRateS)
         {
             var pattern = (BettPattern4Game)PatternManager.RegisteredPatterns["4게임 분석"]("a");
