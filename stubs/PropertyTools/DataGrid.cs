@@ -17,7 +17,6 @@ namespace PropertyTools.Wpf
     {
         public string PropertyName { get; set; }
         public object Header { get; set; }
-        public string FormatString { get; set; }
         public double Width { get; set; } = double.NaN;
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public bool IsReadOnly { get; set; }
@@ -63,13 +62,16 @@ namespace PropertyTools.Wpf
         public DataGrid()
         {
             AutoGenerateColumns = false;
+            // Columns are built once every property is set, so a CellDefinitionFactory assigned
+            // after ItemsSource still applies.
+            Loaded += (s, e) => BuildColumns();
         }
 
-        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        private void BuildColumns()
         {
-            base.OnItemsSourceChanged(oldValue, newValue);
-            Columns.Clear();
-            var rowType = newValue?.GetType().GetInterfaces().Concat(new[] { newValue.GetType() })
+            if (Columns.Count > 0)
+                return;
+            var rowType = ItemsSource?.GetType().GetInterfaces().Concat(new[] { ItemsSource.GetType() })
                 .FirstOrDefault(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))?.GetGenericArguments()[0];
             foreach (var def in ColumnDefinitions)
             {
@@ -78,7 +80,7 @@ namespace PropertyTools.Wpf
                     Header = def.Header,
                     IsReadOnly = def.IsReadOnly,
                     CanUserSort = def.CanSort,
-                    Binding = new Binding(def.PropertyName) { StringFormat = def.FormatString, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged },
+                    Binding = new Binding(def.PropertyName) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged },
                 };
                 if (!double.IsNaN(def.Width))
                     column.Width = def.Width;
