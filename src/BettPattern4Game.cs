@@ -222,6 +222,19 @@ namespace Evolution
         };
 
         /// <summary>
+        /// Reads the Shoe2 option with ties removed, so GameCount and every Shoe index count only P
+        /// and B hands, and rebuilds _data from it. Returns that shoe.
+        /// </summary>
+        string LoadShoe(Dictionary<string, dynamic> opt)
+        {
+            string shoe = opt.ValueAs("Shoe2", "").Replace("T", "");
+            GameCount = shoe.Length;
+            _data.Shoe = shoe.ToList();
+            UpdatePB();
+            return shoe;
+        }
+
+        /// <summary>
         ///  베팅 가능여부 체크
         /// Filters run in order: repeated game id, toBett, hand window, win-rate band; only then is
         /// the side taken from GetNextBet and swapped when Reverse. Returns the bet (or null) and
@@ -238,11 +251,7 @@ namespace Evolution
 
                 BetsHist.Clear();
 
-                // Ties are removed, so GameCount and every Shoe index count only P and B hands.
-                string shoe = opt.ValueAs("Shoe2", "").Replace("T", "");
-                GameCount = shoe.Length;
-                _data.Shoe = shoe.ToList();
-                UpdatePB();
+                string shoe = LoadShoe(opt);
 
                 // A new block of three always allows betting and clears WinList; inside a block,
                 // IsBreak stops betting after a win in that block.
@@ -320,10 +329,7 @@ namespace Evolution
         {
             try
             {
-                string shoe = opt.ValueAs("Shoe2", "").Replace("T", "");
-                GameCount = shoe.Length;
-                _data.Shoe = shoe.ToList();
-                UpdatePB();
+                LoadShoe(opt);
 
                 if (BetsHist.Count == 0)
                     return (true, false);

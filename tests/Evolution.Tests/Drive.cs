@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Evolution;
 using Evolution.EvoTypes.Common;
@@ -17,18 +18,22 @@ namespace Evolution.Tests
         }
 
         /// <summary>
-        /// Returns each bet as hand index, side and stake, e.g. "3:B2000".
+        /// Returns each bet as hand index, side and stake, e.g. "3:B2000"; onBet sees each bet
+        /// right after CanBetting placed it.
         /// </summary>
-        public static List<string> Run(IBettPattern pattern, string results, string tid = "t1")
+        public static List<string> Run(IBettPattern pattern, string results, Action<BetsState> onBet = null)
         {
             var bets = new List<string>();
             for (int i = 0; i < results.Length; i++)
             {
                 var gid = "g" + i;
-                var (bet, _) = pattern.CanBetting(tid, gid, Options(results.Substring(0, i)));
+                var (bet, _) = pattern.CanBetting("t1", gid, Options(results.Substring(0, i)));
                 if (bet != null)
+                {
+                    onBet?.Invoke(bet);
                     bets.Add($"{i}:{Side(bet)}{bet.Amount}");
-                pattern.VerifyBett(tid, gid, bet, results[i].ToString(), Options(results.Substring(0, i + 1)));
+                }
+                pattern.VerifyBett("t1", gid, bet, results[i].ToString(), Options(results.Substring(0, i + 1)));
             }
             return bets;
         }

@@ -72,22 +72,12 @@ namespace Evolution.Tests
         public void FourGameBetsItsPredictionFromStartCntAndMovesTheStep()
         {
             var pattern = FourGame(0);
-            var results = "PBBPBPPBBBPPBPB";
-            var bets = new List<string>();
-            for (int i = 0; i < results.Length; i++)
-            {
-                var (bet, _) = pattern.CanBetting("t1", "g" + i, Drive.Options(results.Substring(0, i)));
-                if (bet != null)
-                {
-                    Assert.Equal(pattern.GetNextBet(""), Drive.Side(bet));
-                    bets.Add(Drive.Side(bet) + bet.Amount);
-                }
-                pattern.VerifyBett("t1", "g" + i, bet, results[i].ToString(), Drive.Options(results.Substring(0, i + 1)));
-            }
+
+            var bets = Drive.Run(pattern, "PBBPBPPBBBPPBPB", bet => Assert.Equal(pattern.GetNextBet(""), Drive.Side(bet)));
 
             // From the 8th hand (StartCnt 7): wins climb the row, a loss on the first cell moves to
             // row 2 (3000), a win there wraps back, and a loss on the second cell drops one cell.
-            Assert.Equal(new[] { "B1000", "B2000", "B1000", "P2000", "B1000", "P3000", "P1000", "P2000" }, bets);
+            Assert.Equal(new[] { "7:B1000", "8:B2000", "9:B1000", "10:P2000", "11:B1000", "12:P3000", "13:P1000", "14:P2000" }, bets);
             Assert.Equal(800, pattern.Profit, 6);
             Assert.Equal(0, pattern.LevStep);
             Assert.Equal(0, pattern.LevLayer);
