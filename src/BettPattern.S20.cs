@@ -442,7 +442,7 @@ namespace Evolution
             TaltalinViewModel vm = new TaltalinViewModel
             {
                 PtnPb = model.PtnPb,
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 StopLev = model.StopLev

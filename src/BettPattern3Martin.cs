@@ -910,9 +910,10 @@ namespace Evolution {
                 var pb = GetNextBet(shoe);
                 string secondMsg = "o";
                 // The pattern letter at pos picks the mode for this stake. pos advances in
-                // VerifyBett after a non-tie result, or right here for 'h'.
+                // VerifyBett after a non-tie result, or right here for 'h'. pos wraps, so a pattern
+                // shortened past pos still gives a letter.
                 if (PtnOX != "") {
-                    var c = PtnOX[pos];
+                    var c = PtnOX[pos % PtnOX.Length];
                     secondMsg = c.ToString().ToLower();
                 }
 
@@ -1114,7 +1115,7 @@ namespace Evolution {
             // Edits a separate view model, so the settings are copied back only when the dialog
             // returns true.
             var clone = new TaltalinViewModel() {
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 StartCnt = model.StartCnt,

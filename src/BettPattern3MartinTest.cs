@@ -1694,7 +1694,7 @@ namespace Evolution
             // if the dialog is accepted.
             var vm = new TaltalinViewModel
             {
-                Amounts = this.model.Amounts,
+                Amounts = this.model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = this.model.StepLoss,
                 Reverse = this.model.Reverse,
                 StartCnt = this.model.StartCnt,

@@ -445,7 +445,7 @@ namespace Evolution
             Application app = Application.Current;
             TaltalinViewModel viewModel = new TaltalinViewModel()
             {
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 StartCnt = model.StartCnt,

@@ -94,8 +94,8 @@ namespace Evolution
         {
             try
             {
-                // An index past the end of StepLine throws here, and the catch returns null, so no
-                // bet is made.
+                // An index past the end of StepLine, or a pattern that is no regular expression,
+                // throws; the catch logs it and returns null, so no bet is made.
                 var items = StepLine[LevLayer].Split(':').ToList();
                 if ((items?.Count ?? 0) < 2) return null;
 
@@ -132,8 +132,9 @@ namespace Evolution
                 }
                 return bet;
             }
-            catch
+            catch (Exception ex)
             {
+                Console.WriteLine($"[ ERROR - GetNextBet ] {ex}");
                 return null;
             }
         }
@@ -379,8 +380,10 @@ namespace Evolution
                     // Lines are trimmed, uppercased and split on CR and LF with blanks removed, so
                     // CRLF line ends leave no empty steps. Since regex matching in GetNextBet is
                     // case-sensitive, the patterns are stored in uppercase. LevStep and WinLayer
-                    // are kept, so the current step and layer index into the new lines.
+                    // are kept while the current step and layer still stand in the new lines;
+                    // otherwise betting starts over from the first line.
                     PtnLine = txtPtn.Text.Trim().ToUpper().Split('\r', '\n').Where(w => { return !string.IsNullOrWhiteSpace(w); }).ToList();
+                    if (LevLayer >= MaxLayer) { WinLayer.Clear(); LevStep = 0; }
                     dlg.DialogResult = true;
                 }, name: "btnOk"),
 

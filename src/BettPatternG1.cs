@@ -387,12 +387,11 @@ namespace Evolution
         /// </summary>
         public override bool? ShowOptionDialog()
         {
-            // Scalar settings are copied into a separate view model, while Amounts is assigned the
-            // same list instance the model holds.
+            // Settings are copied into a separate view model; Amounts gets copies of the rows.
             var openModel = new TaltalinViewModel()
             {
                 PtnPb = model.PtnPb,
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 IsPlusProftBet = model.IsPlusProftBet,

@@ -660,7 +660,7 @@ namespace Evolution
             var viewModel = new TaltalinViewModel
             {
                 PtnPb = model.PtnPb,
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 IsPlusProftBet = model.IsPlusProftBet,

@@ -55,7 +55,6 @@ namespace Evolution
 
             [Category("설정"), DisplayName("패턴"), AutoUpdateText]
             [Font("Arial", double.NaN, 500, FontSize = 16)]
-            [Browsable(false)]
             public string PtnPb
             {
                 get { return ptnPb;  }
@@ -638,6 +637,7 @@ namespace Evolution
                 }
                 else
                 {
+                    isLose = true;
                     if (StepLoss)
                     {
                         WinLayer.Clear();
@@ -707,8 +707,8 @@ namespace Evolution
             var viewModel = new TaltalinViewModel();
 
             viewModel.PtnPb = model.PtnPb;
-            // Assigns the same list object, so the dialog works on the model's own row objects.
-            viewModel.Amounts = model.Amounts;
+            // Copies the rows, so the dialog does not work on the model's own row objects.
+            viewModel.Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList();
             viewModel.StepLoss = model.StepLoss;
             viewModel.Reverse = model.Reverse;
             viewModel.IsPlusProftBet = model.IsPlusProftBet;

@@ -297,7 +297,7 @@ namespace Evolution
             var op = new TaltalinViewModel
             {
                 PtnPb = this.model.PtnPb,
-                Amounts = this.model.Amounts,
+                Amounts = this.model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = this.model.StepLoss,
                 Reverse = this.model.Reverse,
                 IsPlusProftBet = this.model.IsPlusProftBet
@@ -342,7 +342,6 @@ namespace Evolution
         /// </summary>
         public class TaltalinViewModel : Observable, System.ComponentModel.IDataErrorInfo
         {
-            [Browsable(false)]
             [Category("설정")]
             [DisplayName("패턴")]
             [AutoUpdateText]

@@ -303,14 +303,14 @@ namespace Evolution
 
         /// <summary>
         /// Opens a property dialog on a copy of the settings and applies the edits only when the
-        /// dialog returns true, so a cancel leaves the scalar settings unchanged.
+        /// dialog returns true, so a cancel leaves the settings unchanged.
         /// </summary>
         public override bool? ShowOptionDialog()
         {
             TaltalinViewModel d = new TaltalinViewModel
             {
                 PtnPb = model.PtnPb,
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 IsPlusProftBet = model.IsPlusProftBet

@@ -433,12 +433,12 @@ namespace Evolution
         // 옵션창 띄우고, 저장된 옵션값을 가져오거나 리스트 저장
         public override bool? ShowOptionDialog()
         {
-            // Settings go into a new model so the dialog edits a copy of the scalar values. The
-            // Amounts list is assigned by reference, not cloned.
+            // Settings go into a new model so the dialog edits a copy; the Amounts rows are
+            // copied too.
             var mdl = new TaltalinViewModel
             {
                 PtnPb = model.PtnPb,
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 IsPlusProftBet = model.IsPlusProftBet,

@@ -449,8 +449,10 @@ namespace Evolution
                     btn1.Margin = new Thickness(15, 5, 15, 5);
                 }, (s, e) => {
                     // Each non-blank line, trimmed and upper-cased, becomes one step; a line's own
-                    // '/' and ':' parts are not checked here.
+                    // '/' and ':' parts are not checked here. A step or layer that no longer
+                    // stands in the new lines starts over from the first line.
                     PtnLine = txtPtn.Text.Trim().ToUpper().Split(new[] { '\r', '\n' }).Where(w => !string.IsNullOrWhiteSpace(w)).ToList();
+                    if (LevLayer >= MaxLayer) { WinLayer.Clear(); LevStep = 0; }
                     dlg.DialogResult = true;
                 }, name:"btnOk"),
 

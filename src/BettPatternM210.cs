@@ -462,8 +462,10 @@ namespace Evolution
                     {
                         // Replaces the plan with the trimmed, upper-cased lines, dropping blank
                         // ones. CR and LF are split separately, so the empty pieces that CRLF
-                        // leaves are removed too.
+                        // leaves are removed too. A step or layer that no longer stands in the
+                        // new lines starts over from the first line.
                         PtnLine = Enumerable.ToList(Enumerable.Where(txtPtn.Text.Trim().ToUpper().Split(new char[] { '\r', '\n' }), w => !string.IsNullOrWhiteSpace(w)));
+                        if (LevLayer >= MaxLayer) { WinLayer.Clear(); LevStep = 0; }
                         dlg.DialogResult = true;
                     }, name: "btnOk"),
                 EasyWpf.Button("Cancel",

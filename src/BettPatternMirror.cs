@@ -1192,13 +1192,13 @@ namespace Evolution
 
     /// <summary>
     /// Edits a copy of the settings in a PropertyTools dialog and writes them back only when
-    /// ShowDialog returns true. The copy shares the Amounts list and its row objects with model.
+    /// ShowDialog returns true. The copy holds its own Amounts list and row objects.
     /// </summary>
     public override bool? ShowOptionDialog()
     {
       var m = new TaltalinViewModel()
       {
-        Amounts = model.Amounts,
+        Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
         StepLoss = model.StepLoss,
         Reverse = model.Reverse,
         StartCnt = model.StartCnt,

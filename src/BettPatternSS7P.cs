@@ -135,8 +135,9 @@ namespace Evolution
 
                 var amt = NextAmount;
                 // PtnPb is stored upper-cased, so only "P" and "B" map to a bet; an empty pattern
-                // throws here and ends in the catch with no bet.
-                var pb = PtnPb[pos].ToString();
+                // throws here and ends in the catch with no bet. pos wraps, so a pattern shortened
+                // past pos still gives a letter.
+                var pb = PtnPb[pos % PtnPb.Length].ToString();
                 // Any other letter becomes null, and the check below then skips betting.
                 if (Reverse) pb = pb switch
                 {
@@ -278,7 +279,7 @@ namespace Evolution
             var tvm = new Ss7pViewModel()
             {
                 PtnPb = model.PtnPb,
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new Ss7pViewAmt(s.Items)).ToList(),
                 Reverse = model.Reverse,
                 StepLoss = model.StepLoss,
             };

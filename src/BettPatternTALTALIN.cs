@@ -393,12 +393,11 @@ namespace Evolution
         public override Nullable<bool> ShowOptionDialog()
         {
             // Copies the settings into a separate view model so the text and flags changed in the
-            // dialog reach Model only on OK; the Amounts list is handed over by reference, not
-            // copied.
+            // dialog reach Model only on OK; the Amounts rows are copied too.
             var newV = new TaltalinViewModel()
             {
                 PtnPb = this.Model.PtnPb,
-                Amounts = this.Model.Amounts,
+                Amounts = this.Model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = this.Model.StepLoss,
                 Reverse = this.Model.Reverse,
                 IsPlusProftBet = this.Model.IsPlusProftBet,

@@ -807,12 +807,12 @@ namespace Evolution
         /// </summary>
         public override bool? ShowOptionDialog()
         {
-            // Scalar values are copied, but Amounts hands over the same list object, so row edits
-            // in the grid act on the model's TaltalinViewAmt rows directly.
+            // Values are copied, and Amounts gets copies of the rows, so grid edits reach the
+            // model only on OK.
             var vm = new TaltalinViewModel
             {
                 PtnPb = model.PtnPb,
-                Amounts = model.Amounts,
+                Amounts = model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = model.StepLoss,
                 Reverse = model.Reverse,
                 StartCnt = model.StartCnt,

@@ -1032,7 +1032,7 @@ namespace Evolution
             var model2 = new TaltalinViewModel()
             {
                 PtnPb = this.model.PtnPb,
-                Amounts = this.model.Amounts,
+                Amounts = this.model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                 StepLoss = this.model.StepLoss,
                 Reverse = this.model.Reverse,
                 StartCnt = this.model.StartCnt,

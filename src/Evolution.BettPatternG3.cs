@@ -1265,13 +1265,13 @@ namespace Evolution
         /// </summary>
         public override bool? ShowOptionDialog()
         {
-            // The dialog edits a separate model built from the current settings, so its scalar
-            // fields take effect only on OK.
+            // The dialog edits a separate model built from the current settings and copies of the
+            // rows, so its fields take effect only on OK.
             var model
                 = new TaltalinViewModel
                 {
                     PtnPb = this.model.PtnPb,
-                    Amounts = this.model.Amounts,
+                    Amounts = this.model.Amounts.Select(s => new TaltalinViewAmt(s.Items)).ToList(),
                     StepLoss = this.model.StepLoss,
                     Reverse = this.model.Reverse,
                     IsPlusProftBet = this.model.IsPlusProftBet,
@@ -1298,7 +1298,7 @@ namespace Evolution
             var ret = dialog.ShowDialog();
 
             // Only an explicit true from the dialog commits the edits; cancel or close leaves the
-            // scalar settings as they were.
+            // settings as they were.
             if (ret == true)
             {
                 this.model.PtnPb = model.PtnPb;

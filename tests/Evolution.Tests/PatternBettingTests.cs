@@ -59,6 +59,29 @@ namespace Evolution.Tests
             Assert.Equal(0, pattern.LevStep);
         }
 
+        [Fact]
+        public void PatternsCutBelowTheirPositionKeepBetting()
+        {
+            var martin = (BettPattern3Martin)Drive.Load("{\"PatternType\":\"3매분석\",\"PatternName\":\"a\"" + Band + ",\"PtnOX\":\"OOOO\",\"IsPtnOXInit\":false}");
+            Assert.Equal(3, Drive.Run(martin, Results.Substring(0, 10)).Count);
+            martin.PtnOX = "OX";
+            Assert.NotNull(martin.CanBetting("t1", "g10", Drive.Options(Results.Substring(0, 10))).Item1);
+
+            var ss7p = (BettPatternSS7P)Drive.Load("{\"PatternType\":\"순서패턴-7단크루즈\",\"PatternName\":\"a\"" + Rows + ",\"PtnPb\":\"PBBP\"}");
+            Assert.Equal(3, Drive.Run(ss7p, "PBP").Count);
+            ss7p.PtnPb = "PB";
+            Assert.NotNull(ss7p.CanBetting("t1", "g3", Drive.Options("PBP")).Item1);
+        }
+
+        [Fact]
+        public void GsheetReportsALostBet()
+        {
+            var pattern = Drive.Load("{\"PatternType\":\"g서식\",\"PatternName\":\"a\"" + Rows + "}");
+            var (bet, _) = pattern.CanBetting("t1", "g1", Drive.Options("P"));
+
+            Assert.Equal((true, true), pattern.VerifyBett("t1", "g1", bet, "B", Drive.Options("PB")));
+        }
+
         static BettPattern4Game FourGame(double winRateS)
         {
             var pattern = (BettPattern4Game)PatternManager.RegisteredPatterns["4게임 분석"]("a");
