@@ -51,7 +51,8 @@ namespace Evolution
             string betting = "";
             string bettingPtnName = null;
             // Every pattern is asked, even after one has already bet. betting and bettingPtnName
-            // end up holding the last pattern's values, not those of the first pattern that bet.
+            // end up holding the last betting pattern's values, or the last pattern's when none
+            // bet.
             foreach (var ptn in BettPatterns)
             {
                 var (sts, ptnName) = ptn.CanBetting(tid, gid, opt);
@@ -61,8 +62,11 @@ namespace Evolution
                 // betcnt counts patterns that returned a non-blank Betting label, whatever their
                 // stakes were.
                 betcnt += string.IsNullOrWhiteSpace(sts?.Betting) ? 0 : 1;
-                betting = sts?.Betting;
-                bettingPtnName = ptnName;
+                if (betcnt == 0 || !string.IsNullOrWhiteSpace(sts?.Betting))
+                {
+                    betting = sts?.Betting;
+                    bettingPtnName = ptnName;
+                }
             }
 
 
@@ -110,7 +114,7 @@ namespace Evolution
                 ret.Betting = "T";
             }
 
-            // Applies only when stakes netted to zero and no tie was set. In that case the last
+            // Applies only when stakes netted to zero and no tie was set. In that case the betting
             // pattern's Betting value is used; with two or more betting patterns, Betting stays
             // null.
             if (betcnt == 1 && ret.Betting == null)

@@ -212,6 +212,8 @@ public class PatternMapper
         // Assigned by the value TextBlock's callback while the button row is built.
         // PrintPatternSummary writes the total into it.
         System.Windows.Controls.TextBlock? totalProfit = null;
+        // Counts the auto-refresh loops started; only the latest one keeps running.
+        int autoRun = 0;
 
         var dlg = new System.Windows.Window
         {
@@ -262,16 +264,18 @@ public class PatternMapper
                                         // Each time this handler fires, it queues a new loop on
                                         // the UI dispatcher. Because the loop started there, every
                                         // await resumes on the UI thread, so PrintPatternSummary
-                                        // can touch controls. Each pass waits one second and
-                                        // refreshes only while the box is checked; an unchecked
-                                        // box leaves the loop running idle.
+                                        // can touch controls. Each pass waits one second; the loop
+                                        // ends once the box is unchecked, the window is closed or a
+                                        // newer loop has started.
+                                        var run = ++autoRun;
                                         System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
                                         {
                                             while (true)
                                             {
                                                 await Task.Delay(1000);
-                                                if (s.IsChecked != null && s.IsChecked == true)
-                                                    PrintPatternSummary();
+                                                if (run != autoRun || s.IsChecked != true || !dlg.IsVisible)
+                                                    break;
+                                                PrintPatternSummary();
                                             }
                                         }));
                                     } catch

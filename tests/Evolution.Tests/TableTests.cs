@@ -56,6 +56,11 @@ namespace Evolution.Tests
 
             var idle = new PatternCollection { BettPatterns = { new FixedPattern("none", null) } };
             Assert.Equal((null, "none"), idle.CanBetting("t1", "g4", Drive.Options("")));
+
+            // A later pattern without a bet keeps the label and name of the one that bet.
+            var single = new PatternCollection { BettPatterns = { new FixedPattern("z", Bet(BetsState.CreatePlayer(0), "P")), new FixedPattern("none", null) } };
+            var (zero, name) = single.CanBetting("t1", "g5", Drive.Options(""));
+            Assert.Equal(("P", "z"), (zero.Betting, name));
         }
 
         [Fact]
