@@ -38,14 +38,24 @@ namespace Evolution
         public WebSocketState ReadyState => _webSocket?.ReadyState ?? WebSocketState.Closed;
 
         /// <summary>
-        /// Clearing the map makes HandleMessage ignore any late reply for an old id, because
+        /// Emptying the map makes HandleMessage ignore any late reply for an old id, because
         /// TryRemove then finds nothing; ids restart from 1 afterwards.
         /// </summary>
         public void Dispose()
         {
             _currentRequestId = 0;
             _webSocket?.Close(CloseStatusCode.Normal);
-            _responseTasks?.Clear();
+            ReleasePending();
+        }
+
+        /// <summary>
+        /// Completes every waiting request with null, as a send on a socket that is not open
+        /// returns, so no caller waits for a reply that can no longer come.
+        /// </summary>
+        private void ReleasePending()
+        {
+            foreach (var id in _responseTasks.Keys)
+                if (_responseTasks.TryRemove(id, out var task)) task.TrySetResult(null);
         }
 
         // Event for receiving events from the WebSocket
@@ -53,14 +63,15 @@ namespace Evolution
 
         /// <summary>
         /// Creates the socket but does not open it, so Connect must follow. Every incoming frame
-        /// goes through HandleMessage, and errors and closes are only written to the console.
+        /// goes through HandleMessage, errors are only written to the console, and a close also
+        /// releases the requests still waiting for a reply.
         /// </summary>
         public CDPClient(string webSocketUrl)
         {
             _webSocket = new WebSocket(webSocketUrl);
             _webSocket.OnMessage += (sender, e) => HandleMessage(e.Data);
             _webSocket.OnError += (sender, e) => Console.WriteLine("WebSocket Error: " + e.Message);
-            _webSocket.OnClose += (sender, e) => Console.WriteLine("WebSocket Closed: " + e.Reason);
+            _webSocket.OnClose += (sender, e) => { Console.WriteLine("WebSocket Closed: " + e.Reason); ReleasePending(); };
         }
 
         public void Connect()
@@ -71,7 +82,8 @@ namespace Evolution
 
         /// <summary>
         /// Returns the whole raw JSON reply, not just its result field, so callers parse it
-        /// themselves. Returns null without sending when the socket is missing or not Open.
+        /// themselves. Returns null without sending when the socket is missing or not Open, and
+        /// null when the socket closes before the reply arrives.
         /// Example: the first call sends id 1 and the next sends id 2, and a reply {"id":2,...}
         /// completes only the second call.
         /// </summary>
@@ -79,7 +91,7 @@ namespace Evolution
         {
             if (_webSocket == null || _webSocket.ReadyState != WebSocketState.Open) return null;
 
-            int requestId = ++_currentRequestId;
+            int requestId = System.Threading.Interlocked.Increment(ref _currentRequestId);
             var responseTask = new TaskCompletionSource<string>();
             _responseTasks.TryAdd(requestId, responseTask);
 

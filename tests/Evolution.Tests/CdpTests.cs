@@ -44,12 +44,21 @@ namespace Evolution.Tests
             }
         }
 
+        /// <summary>
+        /// Closes the socket on the first request without answering it.
+        /// </summary>
+        class Closer : WebSocketBehavior
+        {
+            protected override void OnMessage(MessageEventArgs e) => Context.WebSocket.Close();
+        }
+
         [Fact]
-        public async Task ClientMatchesRepliesByIdAndPassesEventsOn()
+        public async Task ClientMatchesRepliesByIdPassesEventsOnAndReleasesRequestsOnClose()
         {
             var port = LocalHttp.FreePort();
             var server = new WebSocketServer($"ws://127.0.0.1:{port}");
             server.AddWebSocketService<Browser>("/devtools/browser");
+            server.AddWebSocketService<Closer>("/devtools/closer");
             server.Start();
             try
             {
@@ -73,6 +82,12 @@ namespace Evolution.Tests
                 Assert.Equal("Target.setDiscoverTargets", (string)sent[2]["method"]);
                 Assert.Equal("Page.enable", (string)sent[3]["method"]);
                 Assert.Equal("s1", (string)sent[3]["sessionId"]);
+
+                var closing = new CDPClient($"ws://127.0.0.1:{port}/devtools/closer");
+                closing.Connect();
+                var unanswered = closing.SendMessageAsync("Page.enable");
+                Assert.Same(unanswered, await Task.WhenAny(unanswered, Task.Delay(5000)));
+                Assert.Null(await unanswered);
             }
             finally
             {
