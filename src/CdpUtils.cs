@@ -38,7 +38,7 @@ namespace Evolution
         public WebSocketState ReadyState => _webSocket?.ReadyState ?? WebSocketState.Closed;
 
         /// <summary>
-        /// Emptying the map makes HandleMessage ignore any late reply for an old id, because
+        /// Clearing the map makes HandleMessage ignore any late reply for an old id, because
         /// TryRemove then finds nothing; ids restart from 1 afterwards.
         /// </summary>
         public void Dispose()
