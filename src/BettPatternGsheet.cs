@@ -473,7 +473,7 @@ namespace Evolution
             var list = ptnL.Select(s => {
                 var p = s.Split('-');
                 if (p.Length != 2) return null;
-                return new j<string,string>(p[0], p[1]);
+                return new PtnBet<string, string>(p[0], p[1]);
                 }).Where(w => w != null).ToList();
 
 

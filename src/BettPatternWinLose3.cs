@@ -684,16 +684,14 @@ namespace Evolution
                 return (null, null);
             }
             // Rules without exactly one dash are dropped silently.
-            List<j<string, string>> list2 = (from s in list
-                                             select s.Split('-') into s
-                                             where s.Length == 2
-                                             select new j<string, string>(s[0], s[1])).ToList();
+            List<PtnBet<string, string>> rules = (from s in list
+                                                  select s.Split('-') into s
+                                                  where s.Length == 2
+                                                  select new PtnBet<string, string>(s[0], s[1])).ToList();
             // The left side is used as a regex anchored at both ends, so OO matches only the
             // string OO; an empty wlist matches no rule the validator allows.
-            var rx = (from w in list2
-                      where w != null
-                      select w).FirstOrDefault((j<string, string> p) => Regex.IsMatch(wlist, "^" + p.ptn + "$"))?.bet;
-            Console.WriteLine(">>>>>>>>>> NextBet: wlist=" + wlist + ", rx=" + rx + ", ptn=" + string.Join(", ", list2));
+            var rx = rules.FirstOrDefault(p => Regex.IsMatch(wlist, "^" + p.ptn + "$"))?.bet;
+            Console.WriteLine(">>>>>>>>>> NextBet: wlist=" + wlist + ", rx=" + rx + ", ptn=" + string.Join(", ", rules));
             // Next1 holds GameCount-3 entries and entry k targets hand k+6, so index GameCount-6
             // is the prediction for the hand about to be dealt; with 10 hands on record it is
             // entry 4, aimed at hand index 10.
@@ -706,19 +704,13 @@ namespace Evolution
             }
             if (rx == "X")
             {
-                // The opposite side is chosen by comparing the character code of pb with 80 and
-                // 66; a null pb fails both tests and falls through to (null, null).
-                char? c = pb;
-                int? num = (c.HasValue ? new int?((int)c.GetValueOrDefault()) : null);
-                int num2 = 80;
-                if ((num == num2) & num != null)
+                // The opposite side of pb is chosen; a null pb fails both tests and falls through
+                // to (null, null).
+                if (pb == 'P')
                 {
                     return ("B", rx);
                 }
-                c = pb;
-                num = (c.HasValue ? new int?((int)c.GetValueOrDefault()) : null);
-                num2 = 66;
-                if ((num == num2) & num != null)
+                if (pb == 'B')
                 {
                     return ("P", rx);
                 }

@@ -1,6 +1,6 @@
 /*
  * Extension helpers the patterns share: typed reads of the per-call option bag, settling a bet
- * against the dealt result, and a Yes/No confirmation box. j is a pattern-bet pair.
+ * against the dealt result, and a Yes/No confirmation box. PtnBet is a pattern-bet pair.
  */
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using Evolution.EvoTypes.Common;
 
 namespace Evolution
 {
-    public record j<T1, T2>(T1 ptn, T2 bet);
+    public record PtnBet<T1, T2>(T1 ptn, T2 bet);
 
     public static class EvoExtensions
     {
