@@ -41,22 +41,17 @@ namespace Evolution
             var element = base.CreateControl(property, options);
             if(property.Is(typeof(int)) || property.Is(typeof(double)))
             {
-                TextBox element2 = element as TextBox;
-                if(element2 != null)
+                if(element is TextBox textBox)
                 {
                     foreach(var attr in property.Descriptor.Attributes)
                     {
-                        if(attr is PropertyTools.DataAnnotations.HorizontalAlignmentAttribute attr2)
+                        if(attr is PropertyTools.DataAnnotations.HorizontalAlignmentAttribute alignment)
                         {
-                            element2.HorizontalContentAlignment = ConvertHorizontalAlignment(attr2.HorizontalAlignment);
+                            textBox.HorizontalContentAlignment = ConvertHorizontalAlignment(alignment.HorizontalAlignment);
                         }
                     }
                 }
                 return element;
-            }
-            if (property.Is(typeof(string)))
-            {
-
             }
             return element;
 
@@ -69,7 +64,7 @@ namespace Evolution
         /// </summary>
         protected override FrameworkElement CreateGridControl(PropertyItem property)
         {
-            var val = new PropertyTools.Wpf.DataGrid
+            var grid = new PropertyTools.Wpf.DataGrid
             {
                 Background = Brushes.White,
                 AutoGenerateColumns = false,
@@ -85,23 +80,23 @@ namespace Evolution
                 }
 
                 columnDef.CanSort = false;
-                val.ColumnDefinitions.Add(columnDef);
+                grid.ColumnDefinitions.Add(columnDef);
             }
 
             var attribute = property.GetAttribute<PropertyTools.DataAnnotations.ReadOnlyAttribute>();
             if (attribute != null && attribute.IsReadOnly)
             {
-                val.CanInsert = false;
-                val.CanDelete = false;
-                val.CanClear = false;
+                grid.CanInsert = false;
+                grid.CanDelete = false;
+                grid.CanClear = false;
             }
 
             // PropertyChanged pushes edits to the source as they are typed rather than when focus
             // leaves.
-            val.SetBinding(PropertyTools.Wpf.DataGrid.ItemsSourceProperty, property.CreateBinding(UpdateSourceTrigger.PropertyChanged, true));
+            grid.SetBinding(PropertyTools.Wpf.DataGrid.ItemsSourceProperty, property.CreateBinding(UpdateSourceTrigger.PropertyChanged, true));
             // This assignment is what makes BgCol attributes on row properties take effect.
-            val.CellDefinitionFactory = CustomCellDefinitionFactory.Instance;
-            return val;
+            grid.CellDefinitionFactory = CustomCellDefinitionFactory.Instance;
+            return grid;
         }
     }
     public class CustomCellDefinitionFactory : CellDefinitionFactory
