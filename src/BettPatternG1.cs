@@ -263,7 +263,7 @@ namespace Evolution
                 var bs = BetsHist.Dequeue();
                 // After Verify, Result is read as 1 for a win, -1 for a loss, 0 for a tie and null
                 // for undecided.
-                EvoExtensions.Verify(bs, dealt);
+                bs.Verify(dealt);
 
                 if (bs.Result == null)
                     return (true, false);

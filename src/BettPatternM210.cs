@@ -87,8 +87,8 @@ namespace Evolution
         /// last group even if partial (true = hit). Both start as three hits and keep their old
         /// values when UpdatePB finds no settled outcome.
         /// </summary>
-        private List<bool> PrevWinList = Enumerable.ToList(Enumerable.Repeat(true, 3));
-        private List<bool> WinLoseList = Enumerable.ToList(Enumerable.Repeat(true, 3));
+        private List<bool> PrevWinList = Enumerable.Repeat(true, 3).ToList();
+        private List<bool> WinLoseList = Enumerable.Repeat(true, 3).ToList();
         
         
         public bool NextShoeWait { get; set; }
@@ -140,12 +140,11 @@ namespace Evolution
                 // prediction is scored against Shoe[GameCount], the hand about to be dealt.
                 var pb = _data.Next1[GameCount - 6].pb;
                 Console.WriteLine($">>>>> CanBetting LevStep={LevStep} rx={rx} pb={pb}");
-                // pb is a nullable char compared with ints by character code ('P' is 80, 'B' is
-                // 66), so "X" backs the opposite side. With "O" a null pb yields an empty string,
+                // "X" backs the opposite side of pb. With "O" a null pb yields an empty string,
                 // which creates no bet later.
                 return rx == "O" ? (pb.ToString(), rx) :
-                       rx == "X" ? pb == 80 ? ("B", rx) :
-                                   pb == 66 ? ("P", rx) :
+                       rx == "X" ? pb == 'P' ? ("B", rx) :
+                                   pb == 'B' ? ("P", rx) :
                                    (null, null) :
                        (null, null);
             }
@@ -464,7 +463,7 @@ namespace Evolution
                         // ones. CR and LF are split separately, so the empty pieces that CRLF
                         // leaves are removed too. A step or layer that no longer stands in the
                         // new lines starts over from the first line.
-                        PtnLine = Enumerable.ToList(Enumerable.Where(txtPtn.Text.Trim().ToUpper().Split(new char[] { '\r', '\n' }), w => !string.IsNullOrWhiteSpace(w)));
+                        PtnLine = txtPtn.Text.Trim().ToUpper().Split(new char[] { '\r', '\n' }).Where(w => !string.IsNullOrWhiteSpace(w)).ToList();
                         if (LevLayer >= MaxLayer) { WinLayer.Clear(); LevStep = 0; }
                         dlg.DialogResult = true;
                     }, name: "btnOk"),
@@ -580,8 +579,7 @@ namespace Evolution
             }
             _data.Wltv1 = l3;
             var ia2 = new List<NextItem>();
-            var l0_ = ia1.Count;
-            for (int i = 0; i < l0_; i++)
+            for (int i = 0; i < ia1.Count; i++)
             {
                 char? ab = null;
                 char? ba = null;
@@ -610,7 +608,7 @@ namespace Evolution
             // Keeps only scored Next1 entries as booleans and groups them in threes by order.
             // TakeWhile stops at the first group that is short, which can only be the final one,
             // so this yields the last complete group.
-            var lpx = Enumerable.Where(_data.Next1, w => w.ox != null)
+            var lpx = _data.Next1.Where(w => w.ox != null)
                 .Select(s =>
                 {
                     return s.ox != 'X';
@@ -621,8 +619,8 @@ namespace Evolution
                 .TakeWhile(w => w.v.Count() == 3)
                 .Select(s => s.v.ToList())
                 .LastOrDefault();
-            if(lpx != null) PrevWinList = Enumerable.ToList(lpx);
-            var l2_ = Enumerable.Where(_data.Next1, w => w.ox != null)
+            if(lpx != null) PrevWinList = lpx.ToList();
+            var hits = _data.Next1.Where(w => w.ox != null)
                 .Select(s =>
                 {
                     return s.ox != 'X';
@@ -630,8 +628,8 @@ namespace Evolution
                 .ToList();
             // Same grouping without the length filter, so the last group may hold one, two or
             // three results.
-            var lpl = Enumerable.Select(Enumerable.Select(l2_, (s, i) => new { s, i}), g => new { s= g.s, i = g.i / 3 }).GroupBy(g => g.i).Select(s => new {k = s.Key, v = s.Select(s => s.s) }).Select(s => s.v.ToList()).LastOrDefault();
-            if(lpl != null) WinLoseList = Enumerable.ToList(lpl);
+            var lpl = hits.Select((s, i) => new { s, i }).Select(g => new { s = g.s, i = g.i / 3 }).GroupBy(g => g.i).Select(s => new {k = s.Key, v = s.Select(s => s.s) }).Select(s => s.v.ToList()).LastOrDefault();
+            if(lpl != null) WinLoseList = lpl.ToList();
         }
 
         /// <summary>

@@ -895,18 +895,18 @@ namespace Evolution
       var blk0 = (z - rem0) / 3;
       for (int j = 0; j < blk0-1; j++)
       {
-        var win = Enumerable.Range(0, 3).Any(i => 79 == d0[j * 3 + i].ox); //다음차수가 하나라도 맞으면 승리
+        var win = Enumerable.Range(0, 3).Any(i => 'O' == d0[j * 3 + i].ox); //다음차수가 하나라도 맞으면 승리
         wltv0.Add(win ? "승" : "패");
       }
       _data.Wltv0 = wltv0;
 
       var d1 = new List<string>();
       // One code per block from the third on: the flags of items i-6..i-3 (the block two back plus
-      // the first item of the previous block), 1 for a hit by the 79 test. All four are always
+      // the first item of the previous block), 1 for a hit (O). All four are always
       // scored because (i-3)+3 < shcnt. Example: i=6 uses items 0, 1, 2, 3.
       for (int i = 6; i < shcnt; i += 3)
       {
-        var b4 = from k in Enumerable.Range(0, 4) select d0[i - 3 + k - 3].ox == 79 ? '1' : '0';
+        var b4 = from k in Enumerable.Range(0, 4) select d0[i - 3 + k - 3].ox == 'O' ? '1' : '0';
         d1.Add(string.Join("", b4));
       }
       _data.Code0 = d1;
@@ -962,7 +962,7 @@ namespace Evolution
       var blk1a = blk0 - 2;
       for (int j = 0; j < blk1a; j++)
       {
-        var win = Enumerable.Range(0, 3).Any(i => 79 == d1nn[j * 3 + i].ox); //다음차수가 하나라도 맞으면 승리
+        var win = Enumerable.Range(0, 3).Any(i => 'O' == d1nn[j * 3 + i].ox); //다음차수가 하나라도 맞으면 승리
         wltv1.Add(win ? "승" : "패");
       }
       _data.Wltv1 = wltv1;
@@ -999,7 +999,7 @@ namespace Evolution
       var blk2a = blk0 - 2;
       for (int j = 0;  j < blk2a; j++)
       {
-        var win = Enumerable.Range(0, 3).Any(i => 79 == d2nn[j * 3 + i].ox); //다음차수가 하나라도 맞으면 승리
+        var win = Enumerable.Range(0, 3).Any(i => 'O' == d2nn[j * 3 + i].ox); //다음차수가 하나라도 맞으면 승리
         wltv2.Add(win ? "승" : "패");
       }
       _data.Wltv2 = wltv2;

@@ -658,7 +658,7 @@ namespace Evolution
             System.Console.WriteLine($"[ Burned ] {Utils.Tn(tid)} - 슈교체");
             // Progress is reset only when opt carries ResetWhenBurn set to true; Profit, prgid and
             // queued bets are kept either way.
-            if (EvoExtensions.ValueAs(opt, "ResetWhenBurn", false))
+            if (opt.ValueAs("ResetWhenBurn", false))
             {
                 Round = 0;
                 LevStep = 0;
