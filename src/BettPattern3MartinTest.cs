@@ -1579,7 +1579,7 @@ namespace Evolution
                 // Net result of the hand: the payoff minus the stake. On a loss the payoff is 0,
                 // so the full stake is subtracted.
                 var pf = bs.Payoff - bs.Amount;
-                Profit += (double)pf;
+                Profit += pf;
 
                 // Gives the slot (GameCount-1) mod 3, kept non-negative by the +2. For example,
                 // GameCount 8 gives (2+2)%3 = 1.
@@ -1874,7 +1874,7 @@ namespace Evolution
             var Wltv0 = new List<string>();
             // Number of complete three-hand groups. The loop below leaves out the last group,
             // whose outcomes may not be known yet.
-            var Lw0 = (int)(aLen - aLen % 3) / 3;
+            var Lw0 = (aLen - aLen % 3) / 3;
             for (int j = 0; j < Lw0 - 1; j++)
             {
                 var r = Enumerable.Range(0, 3).Any(i => ((dynamic)Next0[j * 3 + i]).ox == 'O');
@@ -1942,7 +1942,7 @@ namespace Evolution
             _data.Next1 = Next1;
 
             var Wltv1 = new List<string>();
-            var Lw1 = (int)(aLen - aLen % 3) / 3;
+            var Lw1 = (aLen - aLen % 3) / 3;
             // Leaves out the last two groups, so every index read here has a settled or null
             // outcome.
             for (int j = 0; j < Lw1 - 2; j++)
@@ -1981,7 +1981,7 @@ namespace Evolution
             _data.Next2 = Next2;
 
             var Wltv2 = new List<string>();
-            var Lw2 = (int)(aLen - aLen % 3) / 3;
+            var Lw2 = (aLen - aLen % 3) / 3;
             for (int j = 0; j < Lw2 - 2; j++)
             {
                 var r = Enumerable.Range(0, 3).Any(i => ((dynamic)Next2[j * 3 + i]).ox == 'O');

@@ -871,7 +871,7 @@ namespace Evolution
                 // possibly null, and W1[j] belongs to position j+3, so it targets result j+6.
                 if (pb.HasValue && n + 3 < L)
                 {
-                    ox = Shoe[n + 3] == (int)pb ? 'O' : 'X';
+                    ox = Shoe[n + 3] == pb ? 'O' : 'X';
                 }
                 W1.Add(new { pb, ox });
             }
@@ -906,7 +906,7 @@ namespace Evolution
 
                     if (n + 6 < L && c.HasValue)
                     {
-                        ox = Shoe[n + 6] == (int)c ? 'O' : 'X';
+                        ox = Shoe[n + 6] == c ? 'O' : 'X';
                     }
                 }
                 W2.Add(new { pb = c, ox });

@@ -139,7 +139,7 @@ namespace Evolution
             [PropertyTools.DataAnnotations.Browsable(false)]
             string System.ComponentModel.IDataErrorInfo.this[string columnName]
                 => columnName != "PtnPb" ? null
-                    : !Regex.IsMatch(PtnPb, @"^[OX]+-[OX](:[OX]+-[OX])*$") ? "O-X:O-O:XX-O와 같은 패턴 형식을 입력하세요." : (string)null;
+                    : !Regex.IsMatch(PtnPb, @"^[OX]+-[OX](:[OX]+-[OX])*$") ? "O-X:O-O:XX-O와 같은 패턴 형식을 입력하세요." : null;
 
             /// <summary>
             /// The object-level error mirrors the PtnPb check, since that is the only validated
