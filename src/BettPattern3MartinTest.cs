@@ -1420,7 +1420,7 @@ namespace Evolution
                 if (PtnOX != "")
                 {
                     // Lower-casing lets 'X' and 'H' work the same way as 'x' and 'h'.
-                    ptn = ((char)this.PtnOX[this.pos]).ToString().ToLower();
+                    ptn = this.PtnOX[this.pos].ToString().ToLower();
                 }
                 // The marker set here is prefixed to the status message whenever the side will be
                 // flipped.

@@ -366,7 +366,7 @@ namespace Evolution
             List<TaltalinViewAmt> amounts = new List<TaltalinViewAmt>();
             [Browsable(false)]
             public IEnumerable<Column> AmtColumns { get; } = Enumerable.Range(1, LSize).Select(i =>
-                 new Column($"N{i:00}", $"{i}차", "#,##0.##########", ("80"), 'R', false, $"N{i:00}")
+                 new Column($"N{i:00}", $"{i}차", "#,##0.##########", "80", 'R', false, $"N{i:00}")
             ).ToArray();
             [Category("설정")]
             [DisplayName("미적중시 다음단계")]

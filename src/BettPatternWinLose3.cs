@@ -695,7 +695,7 @@ namespace Evolution
             // Next1 holds GameCount-3 entries and entry k targets hand k+6, so index GameCount-6
             // is the prediction for the hand about to be dealt; with 10 hands on record it is
             // entry 4, aimed at hand index 10.
-            char? pb = BettPatternWinLose3._data.Next1[this.GameCount - 6].pb;
+            char? pb = _data.Next1[this.GameCount - 6].pb;
             if (rx == "O")
             {
                 // A missing prediction becomes an empty string here, which CanBetting treats as no
