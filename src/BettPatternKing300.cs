@@ -240,7 +240,7 @@ namespace Evolution
                 // Only P or B produce a bet. Any other side text from a rule leaves bbs null.
                 var bbs = betting == "P" ? BetsState.CreatePlayer(amt)
                     : betting == "B" ? BetsState.CreateBanker(amt)
-                    : (BetsState)null;
+                    : null;
 
                 if (bbs == null)
                 {

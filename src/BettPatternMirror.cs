@@ -735,7 +735,7 @@ namespace Evolution
         {
           "P" => BetsState.CreatePlayer(amt),
           "B" => BetsState.CreateBanker(amt),
-          _ => (BetsState)null,
+          _ => null,
         };
 
         if (bets != null) bets.WinRate = _data?.WinRate;
