@@ -1001,7 +1001,7 @@ namespace Evolution
         /// Decides the bet for game gid. It returns the bet, or null for no bet, together with a
         /// status text showing the 1-based step.
         /// </summary>
-        public override System.ValueTuple<BetsState, string> CanBetting(string tid, string gid, Dictionary<string, object> opt)
+        public override (BetsState, string) CanBetting(string tid, string gid, Dictionary<string, object> opt)
         {
             try
             {
@@ -1034,33 +1034,29 @@ namespace Evolution
                 {
                     "P" => BetsState.CreatePlayer(ba),
                     "B" => BetsState.CreateBanker(ba),
-                    _ => null as BetsState
+                    _ => null
                 };
 
                 // With no matching rule the game is still marked as handled, so it is not
                 // re-evaluated on the next call.
                 if (bets == null)
                 {
-                    {
-                        prgid = gid;
-                        return (null, $"단계:{LevStep + 1}");
-                    }
+                    prgid = gid;
+                    return (null, $"단계:{LevStep + 1}");
                 }
 
                 // IsReal comes from the caller's options and is false when absent.
                 bets.IsReal = opt.ValueAs("IsReal", false);
                 bets.Betting = bt;
 
-                {
-                    // The game id is recorded before the bet is queued, so even this successful
-                    // path blocks a second bet in the same game.
-                    prgid = gid;
+                // The game id is recorded before the bet is queued, so even this successful
+                // path blocks a second bet in the same game.
+                prgid = gid;
 
-                    // The \x1b sequences are ANSI colour codes for the console log.
-                    Console.WriteLine($"[ {tn} ] {Utils.VtPBT(bt)} {bt} Betting => {ba} \x1b[33m({PatternName})");
-                    this.BetsHist.Enqueue(bets);
-                    return (bets, $"단계:{LevStep + 1}");
-                }
+                // The \x1b sequences are ANSI colour codes for the console log.
+                Console.WriteLine($"[ {tn} ] {Utils.VtPBT(bt)} {bt} Betting => {ba} \x1b[33m({PatternName})");
+                this.BetsHist.Enqueue(bets);
+                return (bets, $"단계:{LevStep + 1}");
             }
             catch (Exception ex)
             {
@@ -1081,18 +1077,18 @@ namespace Evolution
         public string GetNextBet(string shoe)
         {
             // Rules come from the ':'-separated pattern text, in order.
-            var i_arr
+            var rules
                 = this.PtnPb
                     .Split(':')?
                     .ToList();
             
-            if (i_arr == null || i_arr.Count == 0)
+            if (rules == null || rules.Count == 0)
             {
                 return null;
             }
 
             var result
-                = i_arr.Select(s =>
+                = rules.Select(s =>
                 {
                     // A rule must split into exactly history and bet on '-'; any other shape, such
                     // as "PB" or "P-B-P", is skipped.
