@@ -17,7 +17,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using WebSocketSharp;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace Evolution
 {

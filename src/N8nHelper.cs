@@ -4,7 +4,6 @@
  */
 using System;
 using System.Threading.Tasks;
-using static System.Threading.Tasks.Task;
 
 namespace Evolution
 {
