@@ -688,9 +688,9 @@ namespace Evolution {
         #region BettPatternBase AREA
 
         /// <summary>
-        /// Name reported through PatternType; 'new' hides the base-class constant of the same name.
+        /// Name reported through PatternType.
         /// </summary>
-        public new const string PT = "3매분석";
+        public const string PT = "3매분석";
         public override string PatternType => PT;
 
         /// <summary>
